@@ -34,7 +34,7 @@ public class TrackSpawner {
     }
 
     /// <summary>
-    /// Swaps each checkpoint into the slot its ID names, then rescans from the lower slot. IDs must
+    /// Swaps each checkpoint into the slot its ID names, then rescans the same slot. IDs must
     /// run from 0 to Length-1 with no gaps or repeats, or the index goes out of range.
     /// </summary>
     private Checkpoint[] SortCheckpoints(Checkpoint[] checkpoints)
@@ -47,10 +47,8 @@ public class TrackSpawner {
                 Checkpoint temp = checkpoints[newindex];
                 checkpoints[newindex] = checkpoints[i];
                 checkpoints[i] = temp;
-                if (i > newindex)
-                {
-                    i = newindex;
-                }
+                // The slot is scanned again until the checkpoint its ID names has landed in it.
+                i--;
             }
         }
         return checkpoints;
