@@ -77,7 +77,7 @@ public static class Host
             m.Invoke(b, args);
     }
 
-    /// <summary>The screen as text: labels, sliders, dropdowns, icons, car labels, the camera and the outlined car.</summary>
+    /// <summary>The screen as text: labels, sliders, icons, car labels, markers, the camera and the outlined car.</summary>
     public static string Screen()
     {
         var s = new StringBuilder("scene " + SceneManager.loadedScene + "\n");
@@ -91,6 +91,8 @@ public static class Host
                 s.Append("icon " + g.name + "\n");
             foreach (var label in g.GetComponents<TextMesh>())
                 s.Append("label " + label.text + " at " + g.transform.position + "\n");
+            if (g.GetComponent<Renderer>()?.enabled == true)
+                s.Append("marker " + g.name + "\n");
             if (g.tag == "MainCamera")
                 s.Append("camera " + g.name + (g.transform.parent == null ? "" : " on " + g.transform.parent.name) + "\n");
             if (g.GetComponent<Outline>()?.enabled == true)

@@ -84,6 +84,7 @@ public static class Scenes
         Label(null, "SaveButton", "Save best car").AddComponent<SaveNN>();
 
         var player = Car<PlayerMovement>("Player", "Player");
+        player.GetComponent<PlayerMovement>().motorForce = 9;
         player.transform.position = new Vector3(-30, 1, 0);
         Box(null, "PlayerWall", new Vector3(-30, 1, 30), new Vector3(0, 0, 1), new Vector3(10, 2, 0.5f), "Wall");
     }

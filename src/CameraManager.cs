@@ -113,6 +113,7 @@ public class CameraManager : MonoBehaviour
                 playerCamOnCar = true;
             if (!playerCamOnCar)
             {
+                selectedCar = bestCar;
                 SwitchCarCam();
             }
             else

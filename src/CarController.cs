@@ -53,14 +53,14 @@ public abstract class CarController : MonoBehaviour {
             bLWheel.brakeTorque = 0;
         }
 
-        // This brake check runs last and overrides the Space key. A zero throttle always holds the
-        // brakes on, and any throttle releases them.
+        // A zero throttle always holds the brakes on, and any throttle releases them unless Space
+        // is down.
         if (v == 0)
         {
             bRWheel.brakeTorque = brakeForce;
             bLWheel.brakeTorque = brakeForce;
         }
-        else
+        else if (!Input.GetKey(KeyCode.Space))
         {
             bRWheel.brakeTorque = 0;
             bLWheel.brakeTorque = 0;

@@ -28,6 +28,7 @@ public class FloatingName : MonoBehaviour {
     }
 
 	void Update ()
-    {		
+    {
+        UpdateName();
 	}
 }

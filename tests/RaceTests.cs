@@ -73,6 +73,7 @@ public class RaceTests
             Assert.True(car.enabled);
             Assert.True(Vector3.Distance(RaceCar.startPos, car.transform.position) < 0.5f);
             Assert.Equal(i < 2 ? before[i].name : before[i].name + " .jr", car.name);
+            Assert.Equal(car.name, car.transform.Find("NameLabel").GetComponent<TextMesh>().text);
             Assert.Equal(i < 2, car.brain == before[i].brain);
         }
     }

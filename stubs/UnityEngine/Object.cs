@@ -76,9 +76,8 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        // Self and children, on active objects only.
-        public T[] GetComponentsInChildren<T>() =>
-            transform.Hierarchy().Where(t => t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
+        // Self and all children: the weights panel fills its texts while it is hidden.
+        public T[] GetComponentsInChildren<T>() => transform.Hierarchy().SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
     }
 
     public class Behaviour : Component

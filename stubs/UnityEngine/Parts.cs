@@ -51,7 +51,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static bool hasQuit { get; private set; }
+        public static bool hasQuit;
         public static void Quit() => hasQuit = true;
     }
 
