@@ -39,6 +39,7 @@ public static class Host
                     break;
                 case "click":
                     Click(arg, value);
+                    Engine.Frame();
                     break;
                 case "set":
                     var slider = GameObject.Find(arg).GetComponent<Slider>();
@@ -46,7 +47,7 @@ public static class Host
                     slider.GetComponent<UpdateSliderText>()?.UpdateText();
                     break;
                 case "pick":
-                    GameObject.Find(arg).transform.Find("Caption").GetComponent<Text>().text = value;
+                    GameObject.Find(arg).GetComponent<Dropdown>().captionText.text = value;
                     break;
                 case "show":
                     Console.Write(Screen());
@@ -64,7 +65,7 @@ public static class Host
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
-    // A UI button: calls the public method on each active behaviour that has it.
+    // A UI button: calls the public method on each active behaviour that has it, in a frame of its own.
     static void Click(string method, string arg)
     {
         object[] args = arg == null ? new object[0] : new object[] { arg };

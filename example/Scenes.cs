@@ -147,7 +147,7 @@ public static class Scenes
         car.AddComponent<Rigidbody>();
         car.AddComponent<BoxCollider>().size = new Vector3(1.2f, 1, 2);
         var controller = car.AddComponent<T>();
-        controller.motorForce = 3;
+        controller.motorForce = 2.12f;
         controller.steerForce = 30;
         controller.brakeForce = 200;
         controller.fRWheel = Wheel(car, "WheelFR", 0.6f, 0.7f);
@@ -190,8 +190,7 @@ public static class Scenes
         prefs.mutationRate = Setting(options, "mutationRate", 2.5f);
         prefs.Engine = Setting(options, "Engine", 2);
         prefs.actFunc = Child(options, "actFunc", Vector3.zero);
-        prefs.actFunc.AddComponent<Dropdown>().itemText = Label(prefs.actFunc, "Template", "Option").GetComponent<Text>();
-        Label(prefs.actFunc, "Caption", "tanh");
+        prefs.actFunc.AddComponent<Dropdown>().captionText = Label(prefs.actFunc, "Caption", "tanh").GetComponent<Text>();
         Label(options, "ApplyButton", "Apply");
         return menu;
     }

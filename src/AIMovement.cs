@@ -24,8 +24,8 @@ public class AIMovement : CarController
         if (delayCounter == sensorDelay)
         {
             inputs = brain.FeedForward(GetComponent<Sensors>().Sense());
-            // Acceleration scales with motorForce squared.
-            v = inputs[0] * motorForce * motorForce;  //acceleration
+            // Acceleration scales with motorForce squared and the engine setting.
+            v = inputs[0] * motorForce * motorForce * PreferenceValues.acceleration;  //acceleration
             h = inputs[1] * steerForce; //steering
             delayCounter = 0;
 

@@ -25,7 +25,7 @@ public class Brain : IComparable<Brain> {
 	float fitness;
 	public string AFType;
 
-	public float Rate = 0.025f;
+	public float Rate = PreferenceValues.mutationRate;
 
 	/*-----------------		 Brain CONSTRUCTOR		-----------------------*/
 	public Brain(int[] layers)

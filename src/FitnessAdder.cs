@@ -22,12 +22,12 @@ public class FitnessAdder : MonoBehaviour
     {
     }
 
-    public void OnTriggerEnter(Collision collision)
+    public void OnTriggerEnter(Collider collision)
     {
         if (collision.gameObject.tag == "car" && !unitList.Contains(collision.gameObject))//check for the child
         {
             unitList.Add(collision.gameObject);
-            collision.gameObject.GetComponent<Brain>().AddFitness(fitnessValue);
+            collision.gameObject.GetComponent<CarController>().brain.AddFitness(fitnessValue);
         }
     }
 }

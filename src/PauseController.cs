@@ -44,6 +44,7 @@ public class PauseController : MonoBehaviour
 
     public void Options()
     {
+        optionMenu.SetActive(true);
     }
 
     public void Quit()

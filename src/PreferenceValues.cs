@@ -51,7 +51,7 @@ public static class PreferenceValues
         totalEvolvers = 2;
         maxSpeed = 20.0f;
         acceleration = 2.0f;
-        mutationRate = 10.0f;
+        mutationRate = 0.025f;
         isSet = true;
         af = "tanh";
     }

@@ -21,11 +21,11 @@ public class SetPrefs : MonoBehaviour
 
     public void UpdatePrefs()
     {
-        PreferenceValues.af = actFunc.GetComponent<Dropdown>().itemText.text;
+        PreferenceValues.af = actFunc.GetComponent<Dropdown>().captionText.text;
         PreferenceValues.acceleration = Engine.GetComponent<Slider>().value;
         // The slider gives a percentage, so 10 is stored as 0.1.
         PreferenceValues.mutationRate = mutationRate.GetComponent<Slider>().value / 100;
-        // The car count goes into totalEvolvers, truncated toward zero, so 29.7 becomes 29.
-        PreferenceValues.totalEvolvers = (int) (numberOfCars.GetComponent<Slider>().value);
+        // The car count goes into totalRacers, truncated toward zero, so 29.7 becomes 29.
+        PreferenceValues.totalRacers = (int) (numberOfCars.GetComponent<Slider>().value);
     }
 }

@@ -45,6 +45,7 @@ public class TrackManager : MonoBehaviour
         onlyMe = this;
 
         gamePaused = restarting = needRestart = false;
+        genNum = 0;
         trackTimeOut = 100;
 
         pauseMenu = Instantiate(pauseMenu);

@@ -12,6 +12,7 @@ static class Play
     public static void Race()
     {
         Host.Open();
+        PreferenceValues.SetDefaultValues();
         Host.Run("click ChangeScene " + Scenes.RACE);
         Host.Run("wait 1");
     }

@@ -42,6 +42,7 @@ public class RaceTests
         foreach (var car in cars)
         {
             Assert.Contains(names, n => car.car.name.StartsWith(n));
+            Assert.Equal(0.025f, car.car.brain.Rate);
             Assert.True(Vector3.Distance(points[0].transform.position + new Vector3(0, 1, 0), car.car.transform.position) < 0.1f);
             Assert.True(Vector3.Dot(car.car.transform.forward, (points[1].transform.position - points[0].transform.position).normalized) > 0.99f);
         }

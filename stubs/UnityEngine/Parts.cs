@@ -116,7 +116,7 @@ namespace UnityEngine.UI
 
     public class Dropdown : MonoBehaviour
     {
-        public Text itemText;
+        public Text captionText;
     }
 }
 
