@@ -13,7 +13,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public bool isKinematic;
         public Vector3 centerOfMass;
-        public float mass = 1f;
         internal List<BoxCollider> contacts = new List<BoxCollider>(), triggers = new List<BoxCollider>();
     }
 
@@ -123,8 +122,8 @@ namespace UnityEngine
             float steer = steered.Count == 0 ? 0 : Math.Clamp(steered.Average(w => w.steerAngle), -MAX_STEER, MAX_STEER);
             Vector3 forward = Flat(t.forward);
             float speed = Vector3.Dot(body.velocity, forward);
-            speed += (wheels.Sum(w => w.motorTorque) / body.mass - speed * DRAG) * dt;
-            float brake = wheels.Sum(w => w.brakeTorque) / body.mass * dt;
+            speed += (wheels.Sum(w => w.motorTorque) - speed * DRAG) * dt;
+            float brake = wheels.Sum(w => w.brakeTorque) * dt;
             speed = MathF.Abs(speed) <= brake ? 0 : speed - MathF.Sign(speed) * brake;
             float heading = MathF.Atan2(forward.x, forward.z) * 180f / MathF.PI
                 + speed * MathF.Tan(steer * MathF.PI / 180f) / WHEELBASE * 180f / MathF.PI * dt;
