@@ -86,7 +86,7 @@ public static class Scenes
         var player = Car<PlayerMovement>("Player", "Player");
         player.GetComponent<PlayerMovement>().motorForce = 9;
         player.transform.position = new Vector3(-30, 1, 0);
-        Box(null, "PlayerWall", new Vector3(-30, 1, 30), new Vector3(0, 0, 1), new Vector3(10, 2, 0.5f), "Wall");
+        Box(null, "PlayerWall", new Vector3(-30, 1, 30), new Vector3(0, 0, 1), new Vector3(30, 2, 0.5f), "Wall");
     }
 
     // Walls along both sides of the corridor (mitred at the turns), which runs on a little past

@@ -60,7 +60,7 @@ public class RaceTests
         Assert.Equal("Generation: 0", Play.Text("Generation"));
         RaceCar[] order = Play.Cars();
         var before = order.Select(c => (c.car.name, c.car.brain)).ToArray();
-        while (Play.Text("Generation") == "Generation: 0")
+        for (int frames = 0; frames < 5000 && Play.Text("Generation") == "Generation: 0"; frames++)
         {
             order = Play.Cars();
             before = order.Select(c => (c.car.name, c.car.brain)).ToArray();
