@@ -7,19 +7,6 @@ using Xunit;
 
 public class ControlTests
 {
-    // Takes a car along the checkpoints to the given one, so that it leads the race.
-    static RaceCar Lead(int car, int checkpoint)
-    {
-        var racer = Play.Cars()[car];
-        var points = Play.Checkpoints();
-        for (int i = 1; i <= checkpoint; i++)
-        {
-            racer.car.transform.position = points[i].transform.position + new Vector3(0, 1, 0);
-            Host.Run("wait 1");
-        }
-        return racer;
-    }
-
     static string[] Outlined() =>
         GameObject.FindGameObjectsWithTag("car").Where(c => c.GetComponent<Outline>().enabled).Select(c => c.name).ToArray();
 
@@ -27,9 +14,9 @@ public class ControlTests
     public void TheBestCarIsOutlinedAndItsOutputsAndWeightsAreShown()
     {
         Play.Race();
-        var first = Lead(10, 1);
+        var first = Play.Lead(10, 1);
         Assert.Equal(new[] { first.car.name }, Outlined());
-        var best = Lead(20, 2).car;
+        var best = Play.Lead(20, 2).car;
         Assert.Equal(new[] { best.name }, Outlined());
         Assert.Equal(best.v / best.motorForce, GameObject.Find("EngineSlider").GetComponent<Slider>().value, 4);
         Assert.Equal(best.h / best.steerForce, GameObject.Find("SteeringSlider").GetComponent<Slider>().value, 4);
@@ -52,7 +39,7 @@ public class ControlTests
     public void CameraButtonsRideTheCarsAndStepThroughTheTrackCameras()
     {
         Play.Race();
-        var best = Lead(10, 1);
+        var best = Play.Lead(10, 1);
         var own = new[] { ("CarCam", "car_cam"), ("OverheadCam", "overhead_cam"), ("TrackCam1", "secondary_cams"), ("TrackCam2", "secondary_cams") };
         string Main()
         {
@@ -114,7 +101,7 @@ public class ControlTests
         Assert.Equal(Scenes.MAIN_MENU, SceneManager.loadedScene);
         Host.Run("click ChangeScene " + Scenes.RACE);
         Host.Run("wait 1");
-        var fresh = Lead(3, 1);
+        var fresh = Play.Lead(3, 1);
         Assert.Equal(new[] { fresh.car.name }, Outlined());
         Host.Run("wait 10");
         Host.Run("press SwitchTrackCam");

@@ -24,6 +24,19 @@ static class Play
     public static Checkpoint[] Checkpoints() =>
         GameObject.Find("Track").transform.GetComponentsInChildren<Checkpoint>().OrderBy(c => c.checkpointID).ToArray();
 
+    // Takes a car along the checkpoints to the given one, so that it leads the race.
+    public static RaceCar Lead(int car, int checkpoint)
+    {
+        var racer = Cars()[car];
+        var points = Checkpoints();
+        for (int i = 1; i <= checkpoint; i++)
+        {
+            racer.car.transform.position = points[i].transform.position + new Vector3(0, 1, 0);
+            Host.Run("wait 1");
+        }
+        return racer;
+    }
+
     public static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
     public static void Until(Func<bool> done, int frames)

@@ -101,9 +101,7 @@ public class RaceTests
     {
         Play.Race();
         var points = Play.Checkpoints();
-        var car = Play.Cars()[5];
-        car.car.transform.position = points[1].transform.position + new Vector3(0, 1, 0);
-        Host.Run("wait 1");
+        var car = Play.Lead(5, 1);
         // Past checkpoint 1, halfway along leg 1 to 2 (the car rides one unit above the checkpoints).
         car.car.transform.position = (points[1].transform.position + points[2].transform.position) / 2 + new Vector3(0, 1, 0);
         Host.Run("wait 1");
