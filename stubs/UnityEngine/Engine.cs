@@ -17,7 +17,9 @@ namespace UnityEngine
         internal static bool building;
 
         /// <summary>Active objects of the loaded scene (prefabs are assets, not in a scene).</summary>
-        public static IEnumerable<GameObject> Scene => objects.Where(g => !g.isAsset && g.activeInHierarchy).ToList();
+        public static IEnumerable<GameObject> Scene => objects.Where(InScene).ToList();
+
+        static bool InScene(GameObject g) => !g.isAsset && g.activeInHierarchy;
 
         /// <summary>
         /// Objects made inside build wake together when it returns, after the host has set their
@@ -29,7 +31,7 @@ namespace UnityEngine
             building = true;
             try { build(); }
             finally { building = false; }
-            foreach (var g in objects.Skip(from).Where(g => !g.isAsset && g.activeInHierarchy).ToList())
+            foreach (var g in objects.Skip(from).Where(InScene).ToList())
                 WakeAll(g);
         }
 
@@ -161,8 +163,7 @@ namespace UnityEngine
                         if (f.GetValue(c) is Object o && map.TryGetValue(o, out var mapped))
                             f.SetValue(c, mapped);
             if (copy.activeInHierarchy && !building)
-                foreach (var t in Below(copy.transform))
-                    WakeAll(t.gameObject);
+                Activate(copy, true);
             return copy;
         }
 
