@@ -49,9 +49,8 @@ public static class Scenes
         {
             var point = Child(track, "Checkpoint" + i, path[i]);
             point.AddComponent<Renderer>().enabled = false;
-            var checkpoint = point.AddComponent<Checkpoint>();
-            checkpoint.checkpointID = i;
-            Set(checkpoint, "placedByDev", true);
+            // Not placed by hand: each checkpoint takes its ID in Awake order.
+            point.AddComponent<Checkpoint>();
         }
         Walls(track);
         var zone = Box(track, "FitnessZone", (path[0] + path[1]) / 2, path[1] - path[0], new Vector3(WIDTH, 2, 1), "Untagged");

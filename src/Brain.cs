@@ -139,9 +139,9 @@ public class Brain : IComparable<Brain> {
 					//get a random value for the individual weight
 					// and check which section it falls into
 
-					float rand = PreferenceValues.GetRandomValue() * 1000;
+					float rand = (PreferenceValues.GetRandomValue() + 1) * 500;
 
-					// rand lies in [-1000, 1000) and the branches are tried in order: up to 2
+					// rand lies in [0, 1000) and the branches are tried in order: up to 2
 					// flips the sign, up to 4 resets the weight into [-0.5, 0.5), up to 6 scales
 					// it by [0.5, 1.5), up to 8 scales it by [-0.5, 0.5), and above 8 leaves it
 					// unchanged.

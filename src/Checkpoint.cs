@@ -65,6 +65,12 @@ public class Checkpoint : MonoBehaviour {
         rewardFromStart = completeReward = disToLast = disToStart = 0;
     }
 
+    void OnDestroy()
+    {
+        // The track is unloading, so the next track's checkpoints number from 0 again.
+        nextCheckpointID = 0;
+    }
+
     void Update()
     {
 

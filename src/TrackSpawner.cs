@@ -35,7 +35,8 @@ public class TrackSpawner {
 
     /// <summary>
     /// Swaps each checkpoint into the slot its ID names, then rescans the same slot. IDs must
-    /// run from 0 to Length-1 with no gaps or repeats, or the index goes out of range.
+    /// run from 0 to Length-1 with no gaps or repeats: a gap sends the index out of range and a
+    /// repeat swaps the same two slots forever.
     /// </summary>
     private Checkpoint[] SortCheckpoints(Checkpoint[] checkpoints)
     {

@@ -180,6 +180,12 @@ public class RaceTests
         Assert.Equal(before, Weights(child));
         child.MutateSimple(1);
         Assert.All(Weights(child).Zip(before), p => Assert.NotEqual(p.First, p.Second));
+
+        // Mutate changes a weight rarely: each of its four changes has a chance of 0.2 %.
+        var wide = new Brain(new[] { 5, 40, 40, 2 });
+        before = Weights(wide).ToList();
+        wide.Mutate();
+        Assert.InRange(Weights(wide).Zip(before).Count(p => p.First != p.Second), 1, before.Count / 20);
     }
 
     static float[] Weights(Brain brain) => brain.weights.SelectMany(l => l.SelectMany(n => n)).ToArray();

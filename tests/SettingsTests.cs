@@ -81,6 +81,7 @@ public class SettingsTests
         Play.Until(() => Play.Text("Generation") == "Generation: 1", 1000);
         QuitToMainAndStart();
         Assert.Equal("Generation: 0", Play.Text("Generation"));
+        Assert.Equal(Enumerable.Range(0, 8), Play.Checkpoints().Select(c => c.checkpointID));
         foreach (var car in Play.Cars())
             car.car.motorForce = 0;
         Play.Until(() => Play.Text("Generation") != "Generation: 0", 1000);

@@ -192,7 +192,7 @@ namespace UnityEngine
             return copy;
         }
 
-        // Destroys an object with its children: OnDisable where it ran, then it equals null.
+        // Destroys an object with its children: OnDisable where it ran, OnDestroy, then it equals null.
         internal static void Remove(GameObject g)
         {
             if (g.destroyed) return;
@@ -202,7 +202,11 @@ namespace UnityEngine
             {
                 t.gameObject.destroyed = true;
                 foreach (var c in t.gameObject.components)
+                {
+                    if (c is Behaviour b && b.awake)
+                        Send(b, "OnDestroy");
                     c.destroyed = true;
+                }
                 objects.Remove(t.gameObject);
             }
             toStart.RemoveAll(b => b.destroyed);
