@@ -84,18 +84,17 @@ public class CarManager
     }
 
     /// <summary>
-    /// Despite the name, the result is true only when no car is still enabled, meaning the
-    /// generation is over.
+    /// The result is true only when no car is still enabled, meaning the generation is over.
     /// </summary>
     public bool CheckCarPositions(ref RaceCar bestActiveCar)
     {
-        bool stillRunning = true;
+        bool allStopped = true;
         for (int i = 0; i < carTotal; i++)
         {
             RaceCar carToCheck = raceCars[i];
             if (carToCheck.car.enabled)
             {
-                stillRunning = false;
+                allStopped = false;
                 carToCheck.timeOnCheckpoint += Time.deltaTime;
                 carToCheck.car.fitness = GetRewardSoFar(carToCheck);
                 // One bubble step per frame moves a car up a single place when it beats the car
@@ -116,7 +115,7 @@ public class CarManager
 
         }
 
-        if (stillRunning)
+        if (allStopped)
         {
             return true;
         }
@@ -198,8 +197,8 @@ public class CarManager
         }
         RaceCar[] bestCars = GetBestXAICars(null, 2);
         RaceCar[] newCars = new RaceCar[carTotal];
-        Brain balter = bestCars[0].car.brain;
-        Brain klasters = bestCars[1].car.brain;
+        Brain firstParent = bestCars[0].car.brain;
+        Brain secondParent = bestCars[1].car.brain;
         for (int i=0; i<bestCars.Length; i++)
         {
             RaceCar car = cars[i];
@@ -214,7 +213,7 @@ public class CarManager
             RaceCar car = cars[i];
             car.car.enabled = true;
             if (car.car.gameObject.GetComponent<AIMovement>() != null)
-                car.car.brain = balter.CrossBreed(klasters);
+                car.car.brain = firstParent.CrossBreed(secondParent);
             car.ResetValues();
             car.car.name = car.car.name + " .jr";
 

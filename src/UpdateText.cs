@@ -10,7 +10,7 @@ public class UpdateText : MonoBehaviour
 {
     [SerializeField]
     private string defText;
-    private const int FNT_SZE = 30;
+    private const int FONT_SIZE = 30;
     /// <summary>
     /// The field is static, so all instances share it, and TextUpdate writes to whichever instance
     /// woke last.
@@ -24,15 +24,15 @@ public class UpdateText : MonoBehaviour
             Debug.Log("Adding text component");
             label = gameObject.AddComponent<Text>();
         }
-        label.fontSize = FNT_SZE;
+        label.fontSize = FONT_SIZE;
         TextUpdate(0.ToString());
     }
 
-    public static void TextUpdate(string nwText, bool atStart = true)
+    public static void TextUpdate(string newText, bool atStart = true)
     {
         if(atStart)
-            label.text = "Generation: " + nwText;
+            label.text = "Generation: " + newText;
         else
-            label.text = nwText;
+            label.text = newText;
     }
 }
