@@ -151,13 +151,11 @@ public class Brain : IComparable<Brain> {
 						wt = UnityEngine.Random.Range(-0.5f, 0.5f);
 					else if (rand <= 6)
 					{
-						float rand3 = PreferenceValues.GetRandomValue() / 2 + 1;
-						wt *= rand3;
+						wt *= PreferenceValues.GetRandomValue() / 2 + 1;
 					}
 					else if (rand <= 8)
 					{
-						float rand4 = PreferenceValues.GetRandomValue() / 2;
-						wt *= rand4;
+						wt *= PreferenceValues.GetRandomValue() / 2;
 					}
 
 					weights[i][j][k] = wt;

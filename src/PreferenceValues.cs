@@ -60,7 +60,7 @@ public static class PreferenceValues
     {
         // Takes the oldest entry and appends a fresh one, which keeps the buffer at 1000 values;
         // an entry of 2500 becomes 0.25, and results lie in [-1, 0.9999].
-        float ret = (float)randomValues[0] / (float)RAND_VARIANCE;
+        float ret = (float)randomValues[0] / RAND_VARIANCE;
         randomValues.RemoveAt(0);
         randomValues.Add(Random.Range(-RAND_VARIANCE, RAND_VARIANCE));
         return ret;
@@ -74,7 +74,7 @@ public static class PreferenceValues
         float[] ret = new float[vals];
         for(int i = 0; i < vals; i++)
         {
-            ret[i] = (float)randomValues[0] / (float)RAND_VARIANCE;
+            ret[i] = (float)randomValues[0] / RAND_VARIANCE;
             randomValues.RemoveAt(0);
             randomValues.Add(Random.Range(-RAND_VARIANCE, RAND_VARIANCE));
         }

@@ -46,7 +46,7 @@ public class TrackManager : MonoBehaviour
 
         gamePaused = restarting = needRestart = false;
         genNum = 0;
-        trackTimeOut = 100;
+        trackTimeOut = carManager.INITIAL_TTL;
 
         pauseMenu = Instantiate(pauseMenu);
         pauseMenu.SetActive(false);
